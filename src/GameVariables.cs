@@ -20,5 +20,14 @@ public class GameVariables : MonoBehaviour
         // Both lookups run once in Awake; a missing UIRoot or GameManager object throws here.
         uiManager = GameObject.Find("UIRoot").GetComponent<UIManager>();
         jobsManager = GameObject.Find("GameManager").GetComponent<JobsManager>();
+        // The scene's car, the saved cash and truck, and the fuel that the last delivery left.
+        carController = uiManager.GetComponent<RCC_DashboardInputs>().currentCarController;
+        using (ES2Reader reader = ES2Reader.Create("PlayerData.bytes"))
+        {
+            cash = reader.Read<int>("Cash");
+            vehicleIndex = reader.Read<int>("SelectedVehicle");
+        }
+        fuelInput = PlayerPrefs.GetFloat("Fuel", 1f);
+        carController._fuel = fuelInput;
     }
 }
