@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public	class TrailerManager : MonoBehaviour
+public class TrailerManager : MonoBehaviour
 {
 	// One trailer for each trailer type 0..8, inactive until a job takes it.
 	public GameObject[] trailers;

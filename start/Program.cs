@@ -75,8 +75,8 @@ public static class Program
                 default: Send(output, words); break;
             }
         }
-        catch (Exception e) when (!(e is TargetInvocationException)) { output.WriteLine("error: " + e.Message); }
         catch (TargetInvocationException e) { output.WriteLine(e.InnerException); }
+        catch (Exception e) { output.WriteLine("error: " + e.Message); }
         if (Application.quitting) output.WriteLine("[quit]");
         return !Application.quitting;
     }
