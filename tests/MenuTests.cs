@@ -51,7 +51,6 @@ public class MenuTests : GameTest
     [Fact]
     public void AGiftPaysOnceAndStaysClaimedOnTheNextStart()
     {
-        Run("wait 0.1");
         Assert.Equal("4", Text("_txtLittleInfo"));
         Run("MainMenu OnClickGift ButtonFB", "wait 1.1");
         Assert.Equal("11,000", Text("_txtPlayerCash"));
@@ -60,7 +59,6 @@ public class MenuTests : GameTest
         Assert.False(Get<UIButton>("_buttonFacebook").isEnabled);
 
         Restart();
-        Run("wait 0.1");
         Assert.Equal("11,000", Text("_txtPlayerCash"));
         Assert.Equal("3", Text("_txtLittleInfo"));
         Assert.False(Get<UIButton>("_buttonFacebook").isEnabled);
@@ -106,7 +104,6 @@ public class MenuTests : GameTest
     [Fact]
     public void AWatchedAdPaysFiveHundred()
     {
-        Run("wait 0.1");
         Assert.True(Get<UIButton>("_buttonWatch").isEnabled);
         Run("MainMenu OnClickGift ButtonWatch");
         Assert.Equal("10,500", Text("_txtPlayerCash"));

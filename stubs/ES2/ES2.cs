@@ -33,7 +33,7 @@ public static class ES2
         : Path.Combine(Application.persistentDataPath, path);
 
     internal static List<KeyValuePair<string, string>> Entries(string file) => System.IO.File.ReadAllLines(file)
-        .Select(l => new KeyValuePair<string, string>(l.Substring(0, l.IndexOf('=')), l.Substring(l.IndexOf('=') + 1)))
+        .Select(l => l.Split('=', 2)).Select(p => new KeyValuePair<string, string>(p[0], p[1]))
         .ToList();
 }
 

@@ -35,13 +35,16 @@ namespace UnityEngine
             }
             else if (obj is Component c && !(c is Transform))
             {
-                if (c is MonoBehaviour b && b.awoken)
+                if (c is MonoBehaviour b)
                 {
-                    if (b.isActiveAndEnabled) Engine.Call(b, "OnDisable");
-                    Engine.StopAll(b);
-                    Engine.Call(b, "OnDestroy");
+                    if (b.awoken)
+                    {
+                        if (b.isActiveAndEnabled) Engine.Call(b, "OnDisable");
+                        Engine.StopAll(b);
+                        Engine.Call(b, "OnDestroy");
+                    }
+                    Engine.behaviours.Remove(b);
                 }
-                Engine.behaviours.Remove(c as MonoBehaviour);
                 c.gameObject.components.Remove(c);
             }
             obj.destroyed = true;
