@@ -6,7 +6,8 @@
 //                                 or a number
 //   press <key> / release <key>   a key goes down or up for one frame (R, Escape, Menu, Return)
 //   wait <seconds>                run the frames of that many seconds
-//   show [part of a name]         print the scene: each active object with its components' state
+//   show [part of a name]         print the scene: each active object with its place and its
+//                                 components' state
 //   quit
 // The save folder is the first argument, "saves" when none is given.
 using System;
@@ -107,7 +108,8 @@ public static class Program
     {
         output.WriteLine($"scene {Engine.activeScene} {Engine.activeSceneName}; time scale {Time.timeScale}; music " +
             $"{(AudioListener.pause ? "paused" : "on")}, volume {AudioListener.volume}; quality {QualitySettings.GetQualityLevel()}; " +
-            $"banner {(AdManager.bannerShowing ? "shown" : "hidden")}; interstitials shown {AdManager.interstitialsShown}");
+            $"banner {(AdManager.bannerShowing ? "shown" : "hidden")}; interstitials shown {AdManager.interstitialsShown}" +
+            (GUI.drawn.Count > 0 ? "; gui: " + string.Join(", ", GUI.drawn) : ""));
         foreach (GameObject go in Engine.roots) Show(output, go.transform, "", filter);
     }
 
@@ -116,7 +118,8 @@ public static class Program
         if (!t.gameObject.activeSelf) return;
         path += t.name;
         List<string> parts = t.gameObject.GetComponents<Component>().Where(c => !(c is Transform)).Select(Describe).ToList();
-        if (parts.Count > 0 && path.Contains(filter)) output.WriteLine(path + ": " + string.Join(" ", parts));
+        if (t.position.magnitude > 0.001f) parts.Insert(0, "at " + t.position);
+        if (path.Contains(filter)) output.WriteLine(path + (parts.Count > 0 ? ": " + string.Join(" ", parts) : ""));
         foreach (Transform child in t) Show(output, child, path + "/", filter);
     }
 
@@ -152,6 +155,7 @@ public static class Program
         bool or int or Enum or Color => value.ToString(),
         Color[] colors => "[" + string.Join(" ", colors) + "]",
         Transform t when t => t.name,
+        Material m when m && !script => m.name + " " + m.color,
         Object o when o && !script => o.name,
         _ => null,
     };

@@ -46,6 +46,9 @@ public static class Scenes
             garage._trucks[i]._truck.SetActive(false);
         }
         garage._deactivateInstance._lockTruck.SetActive(false);
+        // One Play button: GarageMenu hides its object, DeactivateItemGarage disables its UIButton.
+        Object.Destroy(garage._deactivateInstance._buttonPlay.gameObject);
+        garage._deactivateInstance._buttonPlay = garage._buttonPlay.AddComponent<UIButton>();
         Buttons(garage.transform, "BPlay BBack ArrowLeft ArrowRight BGifts BGiftBack BIAPs BIAPBack BIAPHandlesBack",
             "BRetrievingFailBack 100tCash 200tCash 300tCash 650tCash DoubleCash RemoveAds ButtonFB ButtonYT ButtonRate ButtonWatch",
             "BSpeed BPower BBraking ColorWhite ColorYellow ColorBlue ColorRed ColorGreen ColorPurple ColorGray ColorBlack",
@@ -94,6 +97,9 @@ public static class Scenes
         view.targetDriverViewPosition = New("DriverView", truck.transform).transform;
         view.targetFixed1Position = New("Fixed1", truck.transform).transform;
         view.targetFixed2Position = New("Fixed2", truck.transform).transform;
+        view.targetDriverViewPosition.localPosition = new Vector3(-0.5f, 2.5f, 1.5f);
+        view.targetFixed1Position.localPosition = new Vector3(0f, 4f, -12f);
+        view.targetFixed2Position.localPosition = new Vector3(4f, 3f, 6f);
         Fill(view, camera.transform);
 
         JobsManager jobs = Script<JobsManager>(New("GameManager"));

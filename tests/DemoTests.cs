@@ -20,8 +20,11 @@ public class DemoTests : GameTest
         Run("wait 0.6");
         Assert.Equal(0f, Get<SS_CameraFade>("SS_CameraFade").alpha);
 
+        Assert.Contains("gui: Logo", Describe());
         Run("press Return");
-        Assert.Contains("_visible=False", Describe());
+        Assert.DoesNotContain("gui:", Describe());
+        Run("press Return");
+        Assert.Contains("gui: Logo", Describe());
         Run("press Escape", "wait 0.6");
         Assert.Equal("SS_Menu", Engine.activeSceneName);
     }

@@ -18,6 +18,20 @@ namespace UnityEngine
     public class AudioClip : Object { }
     public class Texture2D : Object { }
 
+    /// <summary>The immediate-mode GUI that OnGUI draws with: the frame's textures are recorded by name.</summary>
+    public static class GUI
+    {
+        public static readonly List<string> drawn = new List<string>();
+
+        public static void DrawTexture(Rect position, Texture2D image) => drawn.Add(image.name);
+    }
+
+    /// <summary>A place on the screen; nothing is drawn, so it is not kept.</summary>
+    public struct Rect
+    {
+        public Rect(float x, float y, float width, float height) { }
+    }
+
     public class Material : Object
     {
         public Color color = Color.white;
