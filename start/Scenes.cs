@@ -84,8 +84,8 @@ public static class Scenes
             New(type.ToString(), ui.transform).AddComponent<RCCNGUIDashboardButton>()._buttonType = type;
         GameObject.Find("Gear").AddComponent<UISlider>().value = 0f;
         New("Horn", ui.transform).AddComponent<RCCNGUIDashboardButton>();
-        New("Gas", ui.transform).AddComponent<RCCNGUIController>();
-        New("Brake", ui.transform).AddComponent<RCCNGUIController>();
+        car.gasPedal = New("Gas", ui.transform).AddComponent<RCCNGUIController>();
+        car.brakePedal = New("Brake", ui.transform).AddComponent<RCCNGUIController>();
         Buttons(ui.transform, "BPause BContinue BSettings ButtonController Slider CheckBox BSettingsSave BSettingsBack",
             "BMainMenu BRestart Game Watch DoubleCash BTake1 BTake2 BTake3 BTake4 BTake5");
 

@@ -244,6 +244,10 @@ public class GameTests : GameTest
         Car._fuel = 0.2f;
         Run("wait 0.1");
         Assert.Equal(new Color(0.6796875f, 0.00390625f, 0.00390625f), Get<UISprite>("FuelLabel").color);
+        Run("Gas OnPress true", "wait 5");
+        Assert.True(float.Parse(Text("KMHLabel")) > 0f && float.Parse(Text("DistanceTravelled")) > 0f);
+        Run("Gas OnPress false", "Brake OnPress true", "wait 10");
+        Assert.Equal("0", Text("KMHLabel"));
     }
 
     [Fact]

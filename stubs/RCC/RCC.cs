@@ -1,7 +1,9 @@
 // Stand-in for the Realistic Car Controller asset (RCC_CarControllerV3 with the game's own additions
-// to the car, RCC_DashboardInputs, RCC_Settings). There are no vehicle physics: the car does not
-// move by itself; its engine idles and burns fuel while it runs, its lights, indicators, gears,
-// horn and wipers keep the state that the dashboard sets.
+// to the car, RCC_DashboardInputs, RCC_Settings). There are no vehicle physics (no wheels, forces,
+// steering or gearbox): the speed rises with the gas pedal while the engine runs, falls with the
+// brake pedal and slowly by itself, and the trip distance adds up what is driven; the truck stays in
+// place. The engine idles and burns fuel while it runs; its lights, indicators, gears, horn and
+// wipers keep the state that the dashboard sets.
 using System.Collections;
 using UnityEngine;
 
@@ -13,6 +15,10 @@ public class RCC_CarControllerV3 : MonoBehaviour
     public IndicatorsOn indicatorsOn;
     public float indicatorTimer, engineRPM, speed, minEngineRPM = 800f, maxEngineRPM = 7000f;
     public int currentGear, direction = 1;
+
+    // The pedals, and how fast (km/h per second at a full pedal) the speed changes; speed is in km/h.
+    public RCCNGUIController gasPedal, brakePedal;
+    public float maxspeed = 100f, acceleration = 10f, braking = 30f, rolling = 1f;
 
     // The game's additions: fuel (0..1), trip distance, wipers and the driver's view.
     public float _fuel = 1f, _distanceTravelled, fuelPerSecond = 0.002f;
@@ -41,6 +47,9 @@ public class RCC_CarControllerV3 : MonoBehaviour
         indicatorTimer = indicatorsOn == IndicatorsOn.Off ? 0f : (indicatorTimer + Time.deltaTime) % 0.6f;
         engineRPM = engineRunning ? minEngineRPM : 0f;
         if (engineRunning) _fuel = Mathf.Max(0f, _fuel - fuelPerSecond * Time.deltaTime);
+        float gas = engineRunning ? gasPedal.input * acceleration : 0f;
+        speed = System.Math.Clamp(speed + (gas - brakePedal.input * braking - rolling) * Time.deltaTime, 0f, maxspeed);
+        _distanceTravelled += speed / 3.6f * Time.deltaTime;
     }
 }
 
