@@ -910,6 +910,7 @@ public class GarageMenu : MonoBehaviour {
 
 		case "Cash Doubler":
 			_txtIAPHandles.text = "CONGRATULATIONS!  YOU HAVE PURCHASED [88BB33]CASH DOUBLER[-]";
+			_deactivateInstance.DeactivateObject (3);
 			ES2.Save<bool>(true,"CashDoubler");
 			break;
 
@@ -1028,14 +1029,14 @@ public class GarageMenu : MonoBehaviour {
 
 	IEnumerator IGiftsClick(string _url) {
 
-		Application.OpenURL (_url);
-		yield return new WaitForSeconds (1f);
-
 		using (ES2Writer writer = ES2Writer.Create("PlayerData.bytes"))
 		{
 			writer.Write<int>(_playerCash, "Cash");
 			writer.Save();
 		}
+
+		Application.OpenURL (_url);
+		yield return new WaitForSeconds (1f);
 
 		NGUITools.PlaySound(_audioSuccesPurchase, 1f, 1f);
 

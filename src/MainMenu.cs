@@ -360,8 +360,8 @@ public class MainMenu : MonoBehaviour
         {
             case "ButtonFB":
                 thecash = 1000;
-                // Cash is added straight away, but it is saved and shown only in IGiftsClick,
-                // after its one-second wait.
+                // Cash is added and saved straight away in IGiftsClick, but shown only after its
+                // one-second wait.
                 _playerCash += thecash;
                 StartCoroutine(IGiftsClick("https://www.facebook.com/examplestudio/"));
 
@@ -598,6 +598,7 @@ public class MainMenu : MonoBehaviour
                 break;
             case "Cash Doubler":
                 _txtIAPHandles.text = "CONGRATULATIONS!  YOU HAVE PURCHASED [88BB33]CASH DOUBLER[-]";
+                _deactivateInstance.DeactivateObject(3);
                 ES2.Save(true, "CashDoubler");
                 break;
             case "Remove Ads":
@@ -776,19 +777,19 @@ public class MainMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the page first, then waits one second before saving cash and showing the reward popup.
+    /// Saves cash before the page opens, then waits one second before showing the reward popup.
     /// </summary>
     IEnumerator IGiftsClick(string _url)
     {
-        Application.OpenURL(_url);
-        yield return new WaitForSeconds(1f);
-
         // Save Cash
         using (ES2Writer writer = ES2Writer.Create("PlayerData.bytes"))
         {
             writer.Write(_playerCash, "Cash");
             writer.Save();
         }
+
+        Application.OpenURL(_url);
+        yield return new WaitForSeconds(1f);
 
         NGUITools.PlaySound(_audioSuccesPurchase, 1f, 1f);
         _spriteBG.depth = 15;

@@ -369,14 +369,13 @@ public class UIManager : MonoBehaviour
     /// </summary>
     void LoadSettings()
     {
-        ES2Reader _reader = ES2Reader.Create("Settings.bytes");
-
-        _sliderMusic.value = _reader.Read<float>();
-        _gfxValue = _reader.Read<int>();
-        _controllerValue = _reader.Read<int>();
-        _toogleMusic.value = _reader.Read<bool>();
-
-        _reader.Dispose();
+        using (ES2Reader _reader = ES2Reader.Create("Settings.bytes"))
+        {
+            _sliderMusic.value = _reader.Read<float>();
+            _gfxValue = _reader.Read<int>();
+            _controllerValue = _reader.Read<int>();
+            _toogleMusic.value = _reader.Read<bool>();
+        }
 
         AudioListener.volume = _sliderMusic.value;
 
@@ -779,25 +778,26 @@ public class UIManager : MonoBehaviour
         _txtJobPrice.text = _job.JobPrice.ToString();
         _txtJobPriceResult.text = _job.JobPrice.ToString();
         _txtCargo.text = _job.cargoCondition.ToString() + " %";
-        // Shows the loss as (100 - condition) * price. For example, condition 95 with price 200
-        // shows "- 1000".
-        _txtCargoResult.text = "- " + ((100 - _job.cargoCondition) * _job.JobPrice).ToString();
+        // The loss is the damaged share of the price, taken off the cash below. For example,
+        // condition 95 with price 200 shows "- 10".
+        int _loss = (100 - _job.cargoCondition) * _job.JobPrice / 100;
+        _txtCargoResult.text = "- " + _loss.ToString();
 
         if (_cashDoubler) // Satın aldık mı
         {
             _txtDoubleCash.text = _job.JobPrice.ToString();
-            _txtTotalCash.text = (_job.JobPrice * 2).ToString();
-            // The cash doubler pays twice the job price. The ad bonus below is added on top of
-            // _totalCash.
-            GameVariables.cash += _job.JobPrice * 2;
-            _totalCash = _job.JobPrice * 2;
+            _txtTotalCash.text = (_job.JobPrice * 2 - _loss).ToString();
+            // The cash doubler pays twice the job price, less the loss. The ad bonus below is
+            // added on top of _totalCash.
+            GameVariables.cash += _job.JobPrice * 2 - _loss;
+            _totalCash = _job.JobPrice * 2 - _loss;
         }
         else
         {
             _txtDoubleCash.text = "-";
-            _txtTotalCash.text = _job.JobPrice.ToString();
-            GameVariables.cash += _job.JobPrice;
-            _totalCash = _job.JobPrice;
+            _txtTotalCash.text = (_job.JobPrice - _loss).ToString();
+            GameVariables.cash += _job.JobPrice - _loss;
+            _totalCash = _job.JobPrice - _loss;
         }
 
         // Chooses which total and last-row buttons stay visible for each of the four combinations

@@ -138,6 +138,19 @@ public class GameTests : GameTest
     }
 
     [Fact]
+    public void DamagedCargoIsTakenOffThePay()
+    {
+        Run("GameManager GetJobs 1", "GameManager createJob BTake1");
+        JobProperty job = GameVariables.selectedJob;
+        job.cargoCondition = 50;
+        Run("UIRoot playFinish Truck");
+        int loss = job.JobPrice * 50 / 100;
+        Assert.Equal("- " + loss, Text("_txtCargoResult"));
+        Assert.Equal((job.JobPrice - loss).ToString(), Text("_txtTotalCash"));
+        Assert.Equal(10000 + job.JobPrice - loss, Saved<int>("PlayerData.bytes", "Cash"));
+    }
+
+    [Fact]
     public void ThePauseMenuStopsTimeAndHoldsTheSettings()
     {
         Run("UIRoot OnClickPause BPause", "wait 1");
